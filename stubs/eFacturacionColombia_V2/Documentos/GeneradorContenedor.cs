@@ -77,7 +77,7 @@ namespace eFacturacionColombia_V2.Documentos
 
         public AttachedDocumentType Obtener()
         {
-            var ahora = DateTime.Now;
+            var ahora = DateTime.UtcNow.AddHours(-5);
             var raiz = new XElement(XName.Get("AttachedDocument", "urn:oasis:names:specification:ubl:schema:xsd:AttachedDocument-2"),
                 new XAttribute(XNamespace.Xmlns + "cac", cac),
                 new XAttribute(XNamespace.Xmlns + "cbc", cbc),
