@@ -77,7 +77,7 @@ namespace eFacturacionColombia_V2.Documentos
 
         public AttachedDocumentType Obtener()
         {
-            var ahora = DateTime.UtcNow.AddHours(-5);
+            var ahora = Ubl.AhoraColombia;
             var raiz = new XElement(XName.Get("AttachedDocument", "urn:oasis:names:specification:ubl:schema:xsd:AttachedDocument-2"),
                 new XAttribute(XNamespace.Xmlns + "cac", cac),
                 new XAttribute(XNamespace.Xmlns + "cbc", cbc),
@@ -87,8 +87,8 @@ namespace eFacturacionColombia_V2.Documentos
                 new XElement(cbc + "CustomizationID", "Documentos adjuntos"),
                 new XElement(cbc + "ProfileExecutionID", _ambiente.Codigo),
                 new XElement(cbc + "ID", _referencia.Numero),
-                new XElement(cbc + "IssueDate", Fecha(ahora)),
-                new XElement(cbc + "IssueTime", Hora(ahora)),
+                new XElement(cbc + "IssueDate", Ubl.Fecha(ahora)),
+                new XElement(cbc + "IssueTime", Ubl.Hora(ahora)),
                 new XElement(cbc + "DocumentType", "Contenedor de Factura Electrónica"),
                 new XElement(cbc + "ParentDocumentID", _referencia.Numero),
                 new XElement(cac + "SenderParty", Parte(_emisor.Nombre, _emisor.Nit, null,
@@ -101,15 +101,15 @@ namespace eFacturacionColombia_V2.Documentos
                     new XElement(cac + "DocumentReference",
                         new XElement(cbc + "ID", _referencia.Numero),
                         new XElement(cbc + "UUID", new XAttribute("schemeName", _referencia.AlgoritmoCufe.Codigo), _referencia.Cufe),
-                        new XElement(cbc + "IssueDate", Fecha(_referencia.Fecha)),
-                        new XElement(cbc + "IssueTime", Hora(_referencia.Fecha)),
+                        new XElement(cbc + "IssueDate", Ubl.Fecha(_referencia.Fecha)),
+                        new XElement(cbc + "IssueTime", Ubl.Hora(_referencia.Fecha)),
                         new XElement(cbc + "DocumentTypeCode", _referencia.TipoDocumento.Codigo),
                         Adjunto(_respuesta),
                         new XElement(cac + "ResultOfVerification",
                             new XElement(cbc + "ValidatorID", "Unidad Especial Dirección de Impuestos y Aduanas Nacionales"),
                             new XElement(cbc + "ValidationResultCode", _codigoRespuesta),
-                            new XElement(cbc + "ValidationDate", Fecha(_fechaRecibido)),
-                            new XElement(cbc + "ValidationTime", Hora(_fechaRecibido))))));
+                            new XElement(cbc + "ValidationDate", Ubl.Fecha(_fechaRecibido)),
+                            new XElement(cbc + "ValidationTime", Ubl.Hora(_fechaRecibido))))));
             return new AttachedDocumentType(new XDocument(raiz));
         }
 
@@ -135,9 +135,5 @@ namespace eFacturacionColombia_V2.Documentos
         }
 
         private static string Texto(byte[] xml) => new StreamReader(new MemoryStream(xml)).ReadToEnd();
-
-        private static string Fecha(DateTime fecha) => fecha.ToString("yyyy-MM-dd");
-
-        private static string Hora(DateTime fecha) => fecha.ToString("HH:mm:ss") + "-05:00";
     }
 }

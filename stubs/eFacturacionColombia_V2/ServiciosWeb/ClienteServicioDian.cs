@@ -177,15 +177,15 @@ namespace eFacturacionColombia_V2.ServiciosWeb
         private byte[] Guardar(byte[] xml, string id)
         {
             XNamespace cbc = Ubl.Cbc, cac = Ubl.Cac;
-            var ahora = DateTime.UtcNow.AddHours(-5);
+            var ahora = Ubl.AhoraColombia;
             var respuesta = new XElement(XName.Get("ApplicationResponse", "urn:oasis:names:specification:ubl:schema:xsd:ApplicationResponse-2"),
                 new XAttribute(XNamespace.Xmlns + "cac", cac),
                 new XAttribute(XNamespace.Xmlns + "cbc", cbc),
                 new XElement(cbc + "UBLVersionID", "UBL 2.1"),
                 new XElement(cbc + "ProfileExecutionID", Ambiente == AmbienteServicio.PRODUCCION ? "1" : "2"),
                 new XElement(cbc + "ID", Guid.NewGuid().ToString("N")),
-                new XElement(cbc + "IssueDate", ahora.ToString("yyyy-MM-dd")),
-                new XElement(cbc + "IssueTime", ahora.ToString("HH:mm:ss") + "-05:00"),
+                new XElement(cbc + "IssueDate", Ubl.Fecha(ahora)),
+                new XElement(cbc + "IssueTime", Ubl.Hora(ahora)),
                 new XElement(cac + "DocumentResponse",
                     new XElement(cac + "Response",
                         new XElement(cbc + "ResponseCode", "02"),

@@ -1,5 +1,6 @@
 // Stand-in for eFacturacionColombia_V2.Tipos.Standard, a third-party library that no registry
 // serves: UBL 2.1 readers holding only the elements that FacturacionDian reads; the rest is skipped.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
@@ -11,6 +12,15 @@ namespace eFacturacionColombia_V2.Tipos.Standard
         public const string Cbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
         public const string Cac = "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2";
         public const string Ext = "urn:oasis:names:specification:ubl:schema:xsd:CommonExtensionComponents-2";
+
+        /// <summary>
+        /// Hora actual de Colombia (UTC-5), y fecha y hora en el formato de la DIAN.
+        /// </summary>
+        internal static DateTime AhoraColombia => DateTime.UtcNow.AddHours(-5);
+
+        internal static string Fecha(DateTime fecha) => fecha.ToString("yyyy-MM-dd");
+
+        internal static string Hora(DateTime fecha) => fecha.ToString("HH:mm:ss") + "-05:00";
 
         internal static T Deserializar<T>(string xml)
         {
