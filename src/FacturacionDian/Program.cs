@@ -178,26 +178,26 @@ namespace FacturacionDian
         }
 
         /// <summary>
-        /// Signs an XML document. args: 1 = source XML, 2 = inner XML (optional), 3 = certificate,
-        /// 4 = certificate password, 5 = signed output, 6 = result file, 7 = optional document
-        /// type.
+        /// Signs an XML document. args: 1 = certificate, 2 = certificate password, 3 = document
+        /// type, 4 = source XML, 5 = signed output, 6 = result file, 7 = optional extension
+        /// number.
         /// </summary>
         static void firmar(string[] args)
         {
             
-            // Seven arguments are required even though the inner XML may be empty.
+            // Seven arguments are required. The extension number may be left out.
             if (args.Count() < 7) throw new ArgumentException("Firmar: La cantidad de parámetros es incorrecta.");
-            var xmlPath = args[1];          // Archivo XML      Requerido
-            var innerXml = args[2];         // XML Interno      Opcional
-            var certPath = args[3];         // Certificado      Requerido
-            var certPass = args[4];         // Pass Certificado Requerido
+            var certPath = args[1];         // Certificado      Requerido
+            var certPass = args[2];         // Pass Certificado Requerido
+            var documentType = args[3];     // Tipo documento   Requerido
+            var xmlPath = args[4];          // Archivo XML      Requerido
             var outPath = args[5];         // Archivo de salida  Requerido
             var outConsole = args[6];
 
-            int? invoiceType = null;
-            // The document type is parsed outside the try. A non-numeric value throws
+            int? extensionNumber = null;
+            // The extension number is parsed outside the try. A non-numeric value throws
             // FormatException and no result file is written.
-            if (args.Count() > 7) invoiceType = int.Parse(args[7]);
+            if (args.Count() > 7) extensionNumber = int.Parse(args[7]);
 
             // In this command the result file is args[6]. args[5] receives the signed bytes.
             var resultado = new ArchivoSalida(outConsole);
@@ -205,7 +205,7 @@ namespace FacturacionDian
             try
             {
                 // Firmar documento
-                var xmlFirmado = ProcesosHelper.Firmar(xmlPath, innerXml, certPath, invoiceType, certPass);
+                var xmlFirmado = ProcesosHelper.Firmar(certPath, certPass, documentType, extensionNumber, xmlPath);
                 // The signed file is written only on success. On failure it is left as it was.
                 File.WriteAllBytes(outPath, xmlFirmado);
                 resultado.Contenido.Add("EXITO");
@@ -214,10 +214,10 @@ namespace FacturacionDian
             {
                 resultado.Contenido.Add("ERROR");
                 resultado.Contenido.Add(ex.Message);
-                // Asterisks wrap the inner XML so that an empty or whitespace value is still
-                // visible in the result file.
-                innerXml = "*" + innerXml  + "*";
-                resultado.Contenido.Add(innerXml);
+                // Asterisks wrap the certificate password so that an empty or whitespace value is
+                // still visible in the result file.
+                certPass = "*" + certPass  + "*";
+                resultado.Contenido.Add(certPass);
             }
             // Every command writes its result as lines. The first line is EXITO, ERROR or
             // PENDIENTE, and details follow.
