@@ -226,24 +226,24 @@ namespace FacturacionDian
         }
 
         /// <summary>
-        /// Sends a zip to the test set. Here args[3] is the password and args[4] the user code,
-        /// which is the reverse of the query commands.
+        /// Sends a signed document to a test set. args[3] is the test-set id and args[4] the
+        /// signed XML.
         /// </summary>
         static void emitirSetPruebas(string[] args)
         {
 
             if (args.Count() < 6) throw new ArgumentException("Emisión (set pruebas): La cantidad de parámetros es incorrecta.");
-            var zipPath = args[1];      // Zip Archivo Requerido
-            var invoiceXml = args[2];     // Archivo de asociación
-            var userCode = args[4];     // Usuario UserCode
-            var password = args[3];     // Clave
+            var certPath = args[1];     // Certificado      Requerido
+            var certPass = args[2];     // Clave del certificado
+            var xmlPath = args[4];      // Archivo XML firmado
+            var testSetId = args[3];    // Identificador del set de pruebas
             var outPath = args[5];      // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.EmitirSetPruebas(zipPath, invoiceXml, userCode, password);
+                var response = ProcesosHelper.EmitirSetPruebas(certPath, certPass, xmlPath, testSetId);
                 // A non-empty error list counts as failure even if a ZipKey was returned. All
                 // errors are joined on one line.
                 if (response.ErrorMessageList != null && response.ErrorMessageList.Count() > 0)
@@ -277,16 +277,16 @@ namespace FacturacionDian
         static void emitirHabilitacion(string[] args)
         {
             if (args.Count() < 6) throw new ArgumentException("Emisión (habilitación): La cantidad de parámetros es incorrecta.");
-            var zipPath = args[1];              // Zip Archivo Requerido
-            var invoiceXml = args[2];             // Archivo de asociación
-            var password = args[3];             // Clave
+            var certPath = args[1];             // Certificado      Requerido
+            var certPass = args[2];             // Clave del certificado
+            var xmlPath = args[3];              // Archivo XML firmado
             var outPath = args[5];              // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
             
             try
             {
-                var response = ProcesosHelper.EmitirHabilitacion(zipPath, invoiceXml, password);
+                var response = ProcesosHelper.EmitirHabilitacion(certPath, certPass, xmlPath);
                 // Only PROCESADO_CORRECTAMENTE counts as success. Every other status becomes ERROR
                 // with the code, the description and any messages.
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
@@ -330,16 +330,16 @@ namespace FacturacionDian
         static void emitirProduccion(string[] args)
         {
             if (args.Count() < 6) throw new ArgumentException("Emisión (producción): La cantidad de parámetros es incorrecta.");
-            var zipPath = args[1];              // Zip Archivo Requerido
-            var invoiceXml = args[2];             // Archivo de asociación
-            var password = args[3];             // Clave
+            var certPath = args[1];             // Certificado      Requerido
+            var certPass = args[2];             // Clave del certificado
+            var xmlPath = args[3];              // Archivo XML firmado
             var outPath = args[5];              // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.EmitirProduccion(zipPath, invoiceXml, password);
+                var response = ProcesosHelper.EmitirProduccion(certPath, certPass, xmlPath);
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
                 {
                     try
@@ -599,16 +599,16 @@ namespace FacturacionDian
         static void enviarNominaHabilitacion(string[] args)
         {
             if (args.Count() < 6) throw new ArgumentException("Emisión Nómina (habilitación): La cantidad de parámetros es incorrecta.");
-        var zipPath = args[1];              // Zip Archivo Requerido
-            var invoiceXml = args[2];             // Archivo de asociación
-            var password = args[3];             // Clave
+        var certPath = args[1];             // Certificado      Requerido
+            var certPass = args[2];             // Clave del certificado
+            var xmlPath = args[3];              // Archivo XML firmado
             var outPath = args[5];              // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.EnviarNominaHabilitacion(zipPath, invoiceXml, password);
+                var response = ProcesosHelper.EnviarNominaHabilitacion(certPath, certPass, xmlPath);
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
                 {
                     try
@@ -651,16 +651,16 @@ namespace FacturacionDian
             if (args.Count() < 6) throw new ArgumentException("Emisión Nómina (producción): La cantidad de parámetros es incorrecta.");
 
 
-            var zipPath = args[1];              // Zip Archivo Requerido
-            var invoiceXml = args[2];             // Archivo de asociación
-            var password = args[3];             // Clave
+            var certPath = args[1];             // Certificado      Requerido
+            var certPass = args[2];             // Clave del certificado
+            var xmlPath = args[3];              // Archivo XML firmado
             var outPath = args[5];              // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.EnviarNominaProduccion(zipPath, invoiceXml, password);
+                var response = ProcesosHelper.EnviarNominaProduccion(certPath, certPass, xmlPath);
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
                 {
                     try
