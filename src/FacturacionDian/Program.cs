@@ -375,21 +375,22 @@ namespace FacturacionDian
         }
 
         /// <summary>
-        /// Checks the status of a track ID. args: 2 = password, 3 = user code, 4 = result file.
+        /// Checks the status of a track ID. args: 1 = certificate, 2 = password, 3 = track ID, 4 =
+        /// result file.
         /// </summary>
         static void consultarHabilitacion(string[] args)
         {
             if (args.Count() < 5) throw new ArgumentException("Consulta (habilitación): La cantidad de parámetros es incorrecta.");
-            var trackId = args[1];                  // TrackId de la operación a consultar
-            var userCode = args[3];                 // Usuario UserCode
-            var password = args[2];                 // Clave
+            var certPath = args[1];                 // Certificado
+            var trackId = args[3];                  // TrackId de la operación a consultar
+            var certPass = args[2];                 // Clave del certificado
             var outPath = args[4];                  // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.ConsultarHabilitacion(trackId, password, userCode);
+                var response = ProcesosHelper.ConsultarHabilitacion(certPath, certPass, trackId);
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
                 {
                     resultado.Contenido.Add("EXITO");
@@ -427,16 +428,16 @@ namespace FacturacionDian
         static void consultarProduccion(string[] args)
         {
             if (args.Count() < 5) throw new ArgumentException("Consulta (producción): La cantidad de parámetros es incorrecta.");            
-            var trackId = args[1];                  // TrackId de la operación a consultar
-            var userCode = args[3];                 // Usuario UserCode
-            var password = args[2];                 // Clave
+            var certPath = args[1];                 // Certificado
+            var trackId = args[3];                  // TrackId de la operación a consultar
+            var certPass = args[2];                 // Clave del certificado
             var outPath = args[4];                  // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {
-                var response = ProcesosHelper.ConsultarProduccion(trackId, password, userCode);
+                var response = ProcesosHelper.ConsultarProduccion(certPath, certPass, trackId);
                 if (response.StatusCode == RespuestaDian.PROCESADO_CORRECTAMENTE)
                 {
                     resultado.Contenido.Add("EXITO");
@@ -469,23 +470,23 @@ namespace FacturacionDian
         }
 
         /// <summary>
-        /// Lists numbering ranges. args: 1 = software ID, 2 = user code, 3 = password, 4 =
-        /// resolution number (may be empty), 5 = result file.
+        /// Lists numbering ranges. args: 1 = certificate, 2 = password, 3 = NIT, 4 = software ID,
+        /// 5 = result file.
         /// </summary>
         static void consultarRangos(string[] args)
         {
             if (args.Count() < 6) throw new ArgumentException("Consulta rangos (producción): La cantidad de parámetros es incorrecta.");            
-            var softwareCode = args[1];         // Identificador del software en la DIAN (UUID)
-            var userCode = args[2];             // Usuario UserCode
-            var password = args[3];             // Clave
-            var resolutionNumber = args[4];     // Número de resolución (Opcional)
+            var certPath = args[1];             // Certificado
+            var certPass = args[2];             // Clave del certificado
+            var nit = args[3];                  // NIT a consultar
+            var softwareCode = args[4];         // Identificador del software en la DIAN (UUID)
             var outPath = args[5];              // Archivo de salida
 
             var resultado = new ArchivoSalida(outPath);
 
             try
             {                
-                var response = ProcesosHelper.ConsultarRangos(softwareCode, userCode, password, resolutionNumber);
+                var response = ProcesosHelper.ConsultarRangos(certPath, certPass, nit, softwareCode);
                 // Success here depends on OperationCode, not StatusCode as in the other commands.
                 if (response.OperationCode == RespuestaDian.ACCION_COMPLETADA)
                 {
@@ -529,14 +530,14 @@ namespace FacturacionDian
         }
 
         /// <summary>
-        /// Builds an attached-document container from the invoice, its UUID and the authority's
-        /// response. The container goes to args[4] and the result lines to args[5].
+        /// Builds an attached-document container from a document of the type in args[1] and the
+        /// authority's response. The container goes to args[4] and the result lines to args[5].
         /// </summary>
         static void generarContenedor(string[] args)
         {
             if (args.Count() < 6) throw new ArgumentException("Generar contenedor (AttachedDocument): La cantidad de parámetros es incorrecta.");
-            var invoicePath = args[1];          // Archivo de factura a añadir al contenedor
-            var invoiceUuid = args[2];          // UUID de la factura
+            var documentType = args[1];         // Tipo de documento
+            var documentPath = args[2];         // Archivo del documento a añadir al contenedor
             var responsePath = args[3];         // Archivo de respuesta DIAN
             var outPath = args[4];              // Archivo de salida
             var outConsole = args[5];           // Imprime la respuesta en la consola
@@ -546,8 +547,8 @@ namespace FacturacionDian
             try
             {
                 var attachedDocument = ProcesosHelper.GenerarAttachedDocument(
-                    invoicePath,
-                    invoiceUuid,
+                    documentType,
+                    documentPath,
                     responsePath);
                 // WriteAllText replaces any existing file at outPath.
                 File.WriteAllText(outPath, attachedDocument);
@@ -569,8 +570,8 @@ namespace FacturacionDian
         static void descargarEmails(string[] args)
         {
             if (args.Count() < 5) throw new Exception("Descargar emails: La cantidad de parámetros es incorrecta.");            
-            var userCode = args[1];                 // Usuario UserCode
-            var password = args[2];                 // Clave
+            var certPath = args[1];                 // Certificado
+            var certPass = args[2];                 // Clave del certificado
             var outPath = args[3];                  // Archivo de salida csv
             var outConsole = args[4];               // Archivo de salida de la consola
 
@@ -578,7 +579,7 @@ namespace FacturacionDian
 
             try
             {
-                var emails = ProcesosHelper.DescargarEmails(userCode, password);
+                var emails = ProcesosHelper.DescargarEmails(certPath, certPass);
                 // The bytes are written exactly as returned, with no further conversion.
                 File.WriteAllBytes(outPath, emails.CsvBase64Bytes);
                 resultado.Contenido.Add("EXITO");
