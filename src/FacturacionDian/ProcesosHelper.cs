@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -109,7 +110,7 @@ namespace FacturacionDian
                 Certificado = getCertificate(rutaCertificado, claveCertificado)
             };
             byte[] xml = File.ReadAllBytes(rutaXmlFirmado);
-            System.Collections.Generic.List<byte[]> documentos = new System.Collections.Generic.List<byte[]>();
+            List<byte[]> documentos = new List<byte[]>();
             documentos.Add(xml);
             return cliente.EnviarSetPruebas(documentos, idSetPruebas);
         }
